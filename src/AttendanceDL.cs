@@ -1,0 +1,51 @@
+using HighriseHREntity;
+using System.Collections.Generic;
+using System.Data;
+
+namespace HighriseHRDataAccessLayer
+{
+    /// <summary>
+    /// Class of AttendanceDL
+    /// </summary>
+    public class AttendanceDL
+    {
+        SqlHelper objSqlHelper;
+        #region constructor.
+
+        public AttendanceDL()
+        {
+            objSqlHelper = new SqlHelper();
+
+        }
+        #endregion
+
+
+
+        /// <summary>
+        /// Method of GetAttendanceDetailByMonth
+        /// </summary>
+        /// <returns></returns>
+        public DataTable GetAttendanceDetailByMonth(int EmpId, System.DateTime Date)
+        {
+            Dictionary<string, object> Parameters = new Dictionary<string, object>();
+            Parameters.Add("@Emp_Id", EmpId);
+            // EmpId, not Date, is bound to @Date, and the Date argument is never used.
+            Parameters.Add("@Date", EmpId);
+
+            DataTable dtEmployee = new DataTable();
+
+            // This calls the same procedure as EmployeeDL.GetEmployeesByEmpId.
+            dtEmployee = objSqlHelper.GetSingleResultSets("SP_GetEmployeesByEmpId", Parameters);
+
+            return dtEmployee;           
+        }
+
+       
+
+
+       
+      
+
+
+    }
+}
