@@ -29,8 +29,7 @@ namespace HighriseHRDataAccessLayer
         {
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
             Parameters.Add("@Emp_Id", EmpId);
-            // EmpId, not Date, is bound to @Date, and the Date argument is never used.
-            Parameters.Add("@Date", EmpId);
+            Parameters.Add("@Date", Date);
 
             DataTable dtEmployee = new DataTable();
 

@@ -121,9 +121,9 @@ namespace HighriseHRDataAccessLayer
             dtEmployeesFireBaseId = objSqlHelper.GetSingleResultSets("SP_APK_GetEmployeesFireBaseIdList", Parameters);
             Employee objEmployeeDetailsFirebaseId = new Employee();
 
-            // If no rows come back, an empty Employee is returned instead of null, so callers
-            // cannot tell "not found" from blank values.
-            if (dtEmployeesFireBaseId.Rows.Count > 0)
+            // If no rows come back (the helper then returns null), an empty Employee is returned
+            // instead of null, so callers cannot tell "not found" from blank values.
+            if (dtEmployeesFireBaseId != null && dtEmployeesFireBaseId.Rows.Count > 0)
             {
                 objEmployeeDetailsFirebaseId.EmpName = dtEmployeesFireBaseId.Rows[0]["EmpName"].ToString();
                 objEmployeeDetailsFirebaseId.FireBaseId = dtEmployeesFireBaseId.Rows[0]["FireBaseId"].ToString();

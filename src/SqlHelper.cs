@@ -115,6 +115,11 @@ namespace HighriseHRDataAccessLayer
             }
         }
 
+        public int ExecuteStoredProcedure(string strSPName, ref Dictionary<string, object> @params)
+        {
+            return ExecuteStoredProcedure(strSPName, ref @params, null);
+        }
+
         public int ExecuteStoredProcedure(string strSPName, ref Dictionary<string, object> @params, List<string> outParams)
         {
             SqlCommand objSqlCmd = null;
