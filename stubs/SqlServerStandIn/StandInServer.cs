@@ -58,11 +58,11 @@ public sealed class StandInServer : IDisposable
             try { socket = await listener.AcceptSocketAsync(); }
             catch (Exception) { return; }   // the listener was stopped
             socket.NoDelay = true;
-            _ = Task.Run(() => Serve(new NetworkStream(socket, true)));
+            _ = Serve(new NetworkStream(socket, true));
         }
     }
 
-    void Serve(NetworkStream stream)
+    async Task Serve(NetworkStream stream)
     {
         using (stream)
         {
@@ -74,19 +74,19 @@ public sealed class StandInServer : IDisposable
                     MemoryStream message = new();
                     do
                     {
-                        stream.ReadExactly(header);
+                        await stream.ReadExactlyAsync(header);
                         byte[] body = new byte[BinaryPrimitives.ReadUInt16BigEndian(header.AsSpan(2)) - 8];
-                        stream.ReadExactly(body);
+                        await stream.ReadExactlyAsync(body);
                         message.Write(body);
                     } while ((header[1] & 0x01) == 0);   // until the end-of-message bit
-                    Send(stream, Answer(header[0], message.ToArray()));
+                    await SendAsync(stream, Answer(header[0], message.ToArray()));
                 }
             }
             catch (Exception e) when (e is EndOfStreamException or IOException or ObjectDisposedException) { }
         }
     }
 
-    static void Send(Stream stream, byte[] payload)
+    static async Task SendAsync(Stream stream, byte[] payload)
     {
         const int body = 4096 - 8;
         for (int offset = 0, id = 1; ; offset += body, id++)
@@ -99,7 +99,7 @@ public sealed class StandInServer : IDisposable
             BinaryPrimitives.WriteUInt16BigEndian(packet.AsSpan(2), (ushort)packet.Length);
             packet[6] = (byte)id;
             payload.AsSpan(offset, length).CopyTo(packet.AsSpan(8));
-            stream.Write(packet);
+            await stream.WriteAsync(packet);
             if (last) return;
         }
     }
