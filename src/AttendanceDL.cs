@@ -33,8 +33,7 @@ namespace HighriseHRDataAccessLayer
 
             DataTable dtEmployee = new DataTable();
 
-            // This calls the same procedure as EmployeeDL.GetEmployeesByEmpId.
-            dtEmployee = objSqlHelper.GetSingleResultSets("SP_GetEmployeesByEmpId", Parameters);
+            dtEmployee = objSqlHelper.GetSingleResultSets("SP_GetAttendanceDetailByMonth", Parameters);
 
             return dtEmployee;           
         }

@@ -51,10 +51,12 @@ WHERE Org_Id = @GUID ORDER BY Location_Id;
 SELECT m.Emp_Id, m.EmpName FROM Employee e JOIN Employee m ON m.Emp_Id = e.Manager_Id WHERE e.Emp_Id = @EmpId;
 
 -- PROCEDURE SP_GetEmployeesByEmpId
--- The employee's row; with @Date, one row for each day attended in @Date's month.
-SELECT e.Emp_Id, e.EmpName, e.OrgCode, e.Manager_Id, a.Day, a.InTime, a.OutTime
-FROM Employee e LEFT JOIN DailyAttendance a ON a.Emp_Id = e.Emp_Id AND strftime('%Y-%m', a.Day) = strftime('%Y-%m', @Date)
-WHERE e.Emp_Id = @Emp_Id ORDER BY a.Day;
+SELECT Emp_Id, EmpName, OrgCode, Manager_Id FROM Employee WHERE Emp_Id = @Emp_Id;
+
+-- PROCEDURE SP_GetAttendanceDetailByMonth
+-- One row for each day attended in @Date's month.
+SELECT Emp_Id, Day, InTime, OutTime FROM DailyAttendance
+WHERE Emp_Id = @Emp_Id AND strftime('%Y-%m', Day) = strftime('%Y-%m', @Date) ORDER BY Day;
 
 -- PROCEDURE SP_Web_GetLeaveTypes
 SELECT LeaveType_Id AS Status_Id, LeaveType_Desc AS Status_Desc FROM LeaveType ORDER BY LeaveType_Id;
