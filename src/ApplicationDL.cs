@@ -66,26 +66,26 @@ namespace HighriseHRDataAccessLayer
         {
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
             SqlHelper objSqlHelper = new SqlHelper();
-            DataTable dtMusterResons = new DataTable();
+            DataTable dtLeaveResons = new DataTable();
 
             Parameters.Add("@EmpId", EmpId);
 
-            dtMusterResons = objSqlHelper.GetSingleResultSets("SP_Web_GetLeaveTypes", Parameters);
+            dtLeaveResons = objSqlHelper.GetSingleResultSets("SP_Web_GetLeaveTypes", Parameters);
 
-            List<Reason> lstMusterResons = new List<Reason>();
+            List<Reason> lstLeaveResons = new List<Reason>();
             // A null table yields an empty list rather than an exception.
-            if (dtMusterResons != null)
+            if (dtLeaveResons != null)
             {
-                foreach (DataRow dr in dtMusterResons.Rows)
+                foreach (DataRow dr in dtLeaveResons.Rows)
                 {
                     Reason objReason = new Reason();
                     objReason.ResonID = Convert.ToInt32(dr["Status_Id"]);
                     objReason.ResonDescription = dr["Status_Desc"].ToString().Trim();
 
-                    lstMusterResons.Add(objReason);
+                    lstLeaveResons.Add(objReason);
                 }
             }
-            return lstMusterResons;
+            return lstLeaveResons;
         }
 
 
@@ -277,7 +277,7 @@ namespace HighriseHRDataAccessLayer
         /// Like ActionOnMuster, but collects application ids, returning approved ids and putting
         /// the others in strRejectedAppIds.
         /// </summary>
-        public string ActionOnLeave(ref  List<LeaveDetailsForAction> lstMusterDetailsForAction, out string strRejectedAppIds)
+        public string ActionOnLeave(ref  List<LeaveDetailsForAction> lstLeaveDetailsForAction, out string strRejectedAppIds)
         {
             SqlHelper objSqlHelper = new SqlHelper();
             string strProcedureName = "SP_LeaveApproval";
@@ -286,32 +286,32 @@ namespace HighriseHRDataAccessLayer
 
             
 
-            foreach (LeaveDetailsForAction objMusterDetailsForAction in lstMusterDetailsForAction)
+            foreach (LeaveDetailsForAction objLeaveDetailsForAction in lstLeaveDetailsForAction)
             {
                 // The leave item's status is compared against the muster status enum.
-                if (objMusterDetailsForAction.Status == enMusterStatus.Approved)
+                if (objLeaveDetailsForAction.Status == enMusterStatus.Approved)
                 {
-                    strApprovedAppId.Append(objMusterDetailsForAction.ApplicationId).Append(",");
+                    strApprovedAppId.Append(objLeaveDetailsForAction.ApplicationId).Append(",");
                 }
                 else
                 {
                     // Plain string concatenation is used here, unlike the StringBuilder for
                     // approved ids; the result format is the same, e.g. "12,15".
-                    strRejectedAppIds += objMusterDetailsForAction.ApplicationId + ",";
+                    strRejectedAppIds += objLeaveDetailsForAction.ApplicationId + ",";
                 }
                 
 
                 
 
                 Dictionary<string, object> Parameters = new Dictionary<string, object>();
-                Parameters.Add("@LID", objMusterDetailsForAction.ApplicationId);
-                Parameters.Add("@Appby", objMusterDetailsForAction.ApproveBy);
-                Parameters.Add("@Status", objMusterDetailsForAction.Status);
-                Parameters.Add("@Remark", objMusterDetailsForAction.Remark);
+                Parameters.Add("@LID", objLeaveDetailsForAction.ApplicationId);
+                Parameters.Add("@Appby", objLeaveDetailsForAction.ApproveBy);
+                Parameters.Add("@Status", objLeaveDetailsForAction.Status);
+                Parameters.Add("@Remark", objLeaveDetailsForAction.Remark);
 
                 // One procedure call per application with no surrounding transaction.
                 objSqlHelper.ExecuteStoredProcedure(strProcedureName, ref Parameters);
-                objMusterDetailsForAction.IsSuccess = true;
+                objLeaveDetailsForAction.IsSuccess = true;
 
             }
             strRejectedAppIds = strRejectedAppIds.TrimEnd(',');

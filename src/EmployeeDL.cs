@@ -83,21 +83,21 @@ namespace HighriseHRDataAccessLayer
             // before reading rows.
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
             SqlHelper objSqlHelper = new SqlHelper();
-            DataTable dtMusterResons = new DataTable();
+            DataTable dtLeaveResons = new DataTable();
 
-            dtMusterResons = objSqlHelper.GetSingleResultSets("SP_Web_GetLeaveTypes", Parameters);
+            dtLeaveResons = objSqlHelper.GetSingleResultSets("SP_Web_GetLeaveTypes", Parameters);
 
-            List<Reason> lstMusterResons = new List<Reason>();
+            List<Reason> lstLeaveResons = new List<Reason>();
 
-            foreach (DataRow dr in dtMusterResons.Rows)
+            foreach (DataRow dr in dtLeaveResons.Rows)
             {
                 Reason objReason = new Reason();
                 objReason.ResonID = System.Convert.ToInt32(dr["Status_Id"]);
                 objReason.ResonDescription = dr["Status_Desc"].ToString().Trim();
 
-                lstMusterResons.Add(objReason);
+                lstLeaveResons.Add(objReason);
             }
-            return lstMusterResons;
+            return lstLeaveResons;
         }
         #endregion
 

@@ -72,30 +72,30 @@ namespace HighriseHRDataAccessLayer
             Parameters.Add("@GUID", GUID);
 
             SqlHelper objSqlHelper = new SqlHelper();
-            DataTable dtMusterResons = new DataTable();
+            DataTable dtLocations = new DataTable();
 
-            dtMusterResons = objSqlHelper.GetSingleResultSets("SP_Web_GetLocationList", Parameters);
+            dtLocations = objSqlHelper.GetSingleResultSets("SP_Web_GetLocationList", Parameters);
 
-            List<LocationAttendance> lstMusterResons = new List<LocationAttendance>();
+            List<LocationAttendance> lstLocations = new List<LocationAttendance>();
 
-            foreach (DataRow dr in dtMusterResons.Rows)
+            foreach (DataRow dr in dtLocations.Rows)
             {
-                LocationAttendance objReason = new LocationAttendance();
+                LocationAttendance objLocation = new LocationAttendance();
                 // The id goes through ToString before conversion, so a DBNull becomes an empty
                 // string and Convert.ToInt32 throws a FormatException.
-                objReason.Location_Id = System.Convert.ToInt32( dr["Location_Id"].ToString().Trim());
-                objReason.Description = dr["Description"].ToString().Trim();
-                objReason.Remark = dr["Remark"].ToString().Trim();
-                objReason.Address = dr["Address"].ToString().Trim();
+                objLocation.Location_Id = System.Convert.ToInt32( dr["Location_Id"].ToString().Trim());
+                objLocation.Description = dr["Description"].ToString().Trim();
+                objLocation.Remark = dr["Remark"].ToString().Trim();
+                objLocation.Address = dr["Address"].ToString().Trim();
 
                 // Parsed with the current culture; a server culture that uses a comma decimal
                 // separator would read "12.5" differently.
-                objReason.Longitude = System.Convert.ToDouble(dr["Longitude"].ToString().Trim());
-                objReason.Latitude = System.Convert.ToDouble(dr["Latitude"].ToString().Trim());
-                objReason.Status = System.Convert.ToInt32(dr["Status"]);
-                lstMusterResons.Add(objReason);
+                objLocation.Longitude = System.Convert.ToDouble(dr["Longitude"].ToString().Trim());
+                objLocation.Latitude = System.Convert.ToDouble(dr["Latitude"].ToString().Trim());
+                objLocation.Status = System.Convert.ToInt32(dr["Status"]);
+                lstLocations.Add(objLocation);
             }
-            return lstMusterResons;
+            return lstLocations;
         }
         #endregion
 

@@ -39,8 +39,8 @@ namespace HighriseHRDataAccessLayer
             SqlHelper objSqlHelper = new SqlHelper();
 
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
-            List<string> lstRparmLength = new List<string>();
-            List<int> lstRparmMaxLength = new List<int>();
+            List<string> lstOutParams = new List<string>();
+            List<int> lstOutParamsSize = new List<int>();
             Parameters.Add("@UserName", UserName);
             Parameters.Add("@OldPassword", OldPassword);
             Parameters.Add("@NewPassword", NewPassword);
@@ -49,10 +49,10 @@ namespace HighriseHRDataAccessLayer
             Parameters.Add("@MessageCode", "0");
 
             // The two lists pair up by index: output parameter names and their sizes.
-            lstRparmLength.Add("@MessageCode");
-            lstRparmMaxLength.Add(200);
+            lstOutParams.Add("@MessageCode");
+            lstOutParamsSize.Add(200);
 
-           objSqlHelper.ExecuteStoredProcedure("SP_Web_UpdatePassword", ref Parameters, lstRparmLength, lstRparmMaxLength);
+           objSqlHelper.ExecuteStoredProcedure("SP_Web_UpdatePassword", ref Parameters, lstOutParams, lstOutParamsSize);
            // Reads the value the procedure wrote back into the dictionary; non-numeric text there
            // throws a FormatException.
            return System.Convert.ToInt32(Parameters["@MessageCode"]);
