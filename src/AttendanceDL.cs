@@ -31,11 +31,8 @@ namespace HighriseHRDataAccessLayer
             Parameters.Add("@Emp_Id", EmpId);
             Parameters.Add("@Date", Date);
 
-            DataTable dtEmployee = new DataTable();
 
-            dtEmployee = objSqlHelper.GetSingleResultSets("SP_GetAttendanceDetailByMonth", Parameters);
-
-            return dtEmployee;           
+            return objSqlHelper.GetSingleResultSets("SP_GetAttendanceDetailByMonth", Parameters);
         }
 
        

@@ -62,11 +62,8 @@ namespace HighriseHRDataAccessLayer
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
             Parameters.Add("@Emp_Id", EmpId);
 
-            DataTable dtEmployee = new DataTable();
 
-            dtEmployee = objSqlHelper.GetSingleResultSets("SP_GetEmployeesByEmpId", Parameters);
-
-            return dtEmployee;
+            return objSqlHelper.GetSingleResultSets("SP_GetEmployeesByEmpId", Parameters);
         }
 
 
@@ -107,9 +104,7 @@ namespace HighriseHRDataAccessLayer
         public DataSet GetEmployeeFireBaseId()
         {
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
-            DataSet ds = new DataSet();
-            ds = objSqlHelper.GetMultipleResultSets("SP_APK_GetEmployeesFireBaseIdList", Parameters);
-            return ds;
+            return objSqlHelper.GetMultipleResultSets("SP_APK_GetEmployeesFireBaseIdList", Parameters);
         }
         public Employee GetEmployeeFireBaseId(int EmpId)
         {

@@ -34,9 +34,7 @@ namespace HighriseHRDataAccessLayer
             parameters.Add("@EmpId", EmpId);
             parameters.Add("@Emp_Id_Viewer", Emp_Id_Viewer);
             parameters.Add("@Date", Date);
-            DataSet ds = new DataSet();
-            ds = objSqlHelper.GetMultipleResultSets(procedureName, parameters);
-            return ds;
+            return objSqlHelper.GetMultipleResultSets(procedureName, parameters);
         }
 
 
@@ -53,9 +51,7 @@ namespace HighriseHRDataAccessLayer
             parameters.Add("@EmpId", EmpId);
             parameters.Add("@Date", Date);
 
-            DataSet ds = new DataSet();
-            ds = objSqlHelper.GetMultipleResultSets(procedureName, parameters);
-            return ds;
+            return objSqlHelper.GetMultipleResultSets(procedureName, parameters);
         }
 
 

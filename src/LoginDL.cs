@@ -25,12 +25,9 @@ namespace HighriseHRDataAccessLayer
             parameters.Add("@OrgCode", OrgCode);
             parameters.Add("@Identification", Identification);
             parameters.Add("@FireBaseId", FireBaseId);
-            DataTable dt = new DataTable();
             // Only the first result set is returned; any further sets from the procedure are
             // dropped.
-            dt = objSqlHelper.GetMultipleResultSets(procedureName, parameters).Tables[0];
-
-            return dt;
+            return objSqlHelper.GetMultipleResultSets(procedureName, parameters).Tables[0];
         }
 
         public int ChangePassword(string UserName, string OldPassword, string NewPassword)

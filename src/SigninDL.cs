@@ -31,9 +31,7 @@ namespace HighriseHRDataAccessLayer
             parameters.Add("@Entry_Date", System.DateTime.Now);
             parameters.Add("@Identification", Identification);
             
-            DataTable dt = new DataTable();
-            dt = objSqlHelper.GetSingleResultSets(procedureName, parameters);
-            return dt;
+            return objSqlHelper.GetSingleResultSets(procedureName, parameters);
         }
 
 
@@ -52,9 +50,7 @@ namespace HighriseHRDataAccessLayer
             // The overload with a track time marks the row as a track record and uses the caller's
             // timestamp.
             parameters.Add("@IsTrackRecord", true);
-            DataTable dt = new DataTable();
-            dt = objSqlHelper.GetSingleResultSets(procedureName, parameters);
-            return dt;
+            return objSqlHelper.GetSingleResultSets(procedureName, parameters);
         }
 
         public DataSet GetSigninStatus(int EmpId)
@@ -67,9 +63,7 @@ namespace HighriseHRDataAccessLayer
             // Only the date part of today is sent, so the status covers the current server-local
             // day.
             parameters.Add("@Entry_Date", System.DateTime.Now.Date);
-            DataSet ds = new DataSet();
-            ds   = objSqlHelper.GetMultipleResultSets(procedureName, parameters);
-            return ds;
+            return objSqlHelper.GetMultipleResultSets(procedureName, parameters);
         }
 
         /// <summary>
@@ -119,9 +113,7 @@ namespace HighriseHRDataAccessLayer
             parameters.Add("@Entry_Date", TrackDateTime.ToString());
             parameters.Add("@Identification", Identification.ToString());
             parameters.Add("@Remark", Remark.ToString());
-            DataTable dt = new DataTable();
-            dt = objSqlHelper.GetSingleResultSets(procedureName, parameters);
-            return dt;
+            return objSqlHelper.GetSingleResultSets(procedureName, parameters);
         }
 
     }
