@@ -31,7 +31,6 @@ namespace HighriseHRDataAccessLayer
             Parameters.Add("@Emp_Id", EmpId);
             Parameters.Add("@Date", Date);
 
-
             return objSqlHelper.GetSingleResultSets("SP_GetAttendanceDetailByMonth", Parameters);
         }
 

@@ -62,7 +62,6 @@ namespace HighriseHRDataAccessLayer
             Dictionary<string, object> Parameters = new Dictionary<string, object>();
             Parameters.Add("@Emp_Id", EmpId);
 
-
             return objSqlHelper.GetSingleResultSets("SP_GetEmployeesByEmpId", Parameters);
         }
 
